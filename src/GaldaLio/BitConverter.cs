@@ -1,0 +1,10 @@
+using System;
+
+namespace GaldaLio
+{
+    public class BitConverter
+    {
+
+    }
+  
+}
