@@ -1,0 +1,12 @@
+using SQLite4Unity3d;
+
+/// <summary>
+/// Libro comprado por el usuario, tal como lo da la tienda.
+/// </summary>
+public class Metronomo
+{
+    [PrimaryKey, AutoIncrement]
+    public string idDetail { get; set; }
+    public string isbn { get; set; }
+    public string expiration { get; set; }
+}
