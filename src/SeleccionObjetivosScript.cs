@@ -290,6 +290,7 @@ public class SeleccionObjetivosScript : ViewerController
         else
         {
             kNumObjetivosToShow = currentPage.ListObjectivesPrefabs.Count;
+            StartCoroutine(resetObjetivosCounter(0.0f));
 
             // Page 1 gets its first target from the info box tap; later pages start it after 0.5
             // s.

@@ -124,7 +124,7 @@ namespace UnityEngine
             var found = new List<T>();
             foreach (GameObject go in GameObject.all.ToList())
             {
-                if (go.activeInHierarchy)
+                if (go.activeInHierarchy && go.scene != null)
                 {
                     if (go is T self) found.Add(self);
                     found.AddRange(go.components.OfType<T>());
@@ -217,6 +217,11 @@ namespace UnityEngine
             return components.FirstOrDefault(type.IsInstanceOfType);
         }
 
+        public T[] GetComponents<T>()
+        {
+            return components.OfType<T>().ToArray();
+        }
+
         // Self first, then the active children, depth first.
         public T GetComponentInChildren<T>()
         {
@@ -239,7 +244,7 @@ namespace UnityEngine
                 if (m != null)
                 {
                     received = true;
-                    m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { value });
+                    PlayerLoop.Invoke(b, m, m.GetParameters().Length == 0 ? null : new[] { value });
                 }
             }
             if (!received)

@@ -52,11 +52,16 @@ namespace UnityEngine
         internal void Step()
         {
             steppedAt = PlayerLoop.frameCount;
-            if (!routine.MoveNext())
+            try
             {
-                done = true;
-                return;
+                done = !routine.MoveNext();
             }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                done = true;
+            }
+            if (done) return;
             waitFor = routine.Current;
             if (waitFor is IEnumerator) waitFor = PlayerLoop.Start(owner, (IEnumerator)waitFor);
             if (waitFor is WaitForSeconds) resumeAt = Time.time + ((WaitForSeconds)waitFor).seconds;
@@ -80,6 +85,8 @@ namespace UnityEngine
         // One frame: scenes loaded asynchronously, Start once for new behaviours, Update, then coroutines.
         public static void RunFrame()
         {
+            // While a request is under way, frames take real time, so that the network can answer.
+            if (WWW.pending > 0) System.Threading.Thread.Sleep((int)(FrameTime * 1000));
             frameCount++;
             Time.deltaTime = FrameTime;
             Time.time += FrameTime;
@@ -161,8 +168,21 @@ namespace UnityEngine
 
         internal static object Call(Behaviour b, string name)
         {
-            MethodInfo m = FindMethod(b.GetType(), name);
-            return m == null ? null : m.Invoke(b, null);
+            return Invoke(b, FindMethod(b.GetType(), name), null);
+        }
+
+        // As in Unity, an exception of a script is logged and the frame goes on.
+        internal static object Invoke(Behaviour b, MethodInfo m, object[] args)
+        {
+            try
+            {
+                return m == null ? null : m.Invoke(b, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogError(e.InnerException);
+                return null;
+            }
         }
 
         // The most derived instance method of that name, private ones of base classes too.

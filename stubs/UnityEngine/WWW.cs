@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -20,6 +21,7 @@ namespace UnityEngine
     public class WWW
     {
         static readonly HttpClient http = new HttpClient();
+        internal static int pending;
         readonly string url;
         volatile bool done;
         long received, total;
@@ -45,6 +47,7 @@ namespace UnityEngine
             }
             HttpRequestMessage request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
             if (form != null) request.Content = new FormUrlEncodedContent(form.fields);
+            Interlocked.Increment(ref pending);
             Task.Run(() => Fetch(request));
         }
 
@@ -68,6 +71,7 @@ namespace UnityEngine
                 error = e.Message;
             }
             done = true;
+            Interlocked.Decrement(ref pending);
         }
 
         public bool isDone { get { return done; } }
