@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,12 +21,15 @@ public abstract class GameTest
         free.Start();
         int port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Notebook.slnx"))) root = Path.GetDirectoryName(root);
-        CopyFolder(Path.Combine(root, "stubs/ServerStandIn/content"), content);
+        CopyFolder(Path.Combine(TestsFolder(), "../stubs/ServerStandIn/content"), content);
         ShopServer.Start(port, content);
         Scenes.RegisterAll();
         return port;
+    }
+
+    static string TestsFolder([CallerFilePath] string file = "")
+    {
+        return Path.GetDirectoryName(file);
     }
 
     protected static void CopyFolder(string from, string to)
@@ -46,6 +50,12 @@ public abstract class GameTest
         Console.SetOut(log);
         SceneManager.LoadScene("AgeSelectorScene");
         PlayerLoop.RunSeconds(0.5f);
+    }
+
+    // The demo book of level 3 in VAL, downloaded and opened as a user would
+    protected void OpenDemoBook()
+    {
+        Run("Versiones elegirVersion VAL", "AgeSelector goNivel 3", "downloadPanel descargarDemo", "wait 1", "downloadPanel descargarDemo");
     }
 
     // Typed commands, as the host takes them
