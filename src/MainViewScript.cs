@@ -20,7 +20,7 @@ public class MainViewScript : MonoBehaviour
     private IDictionary canciones;
     private List<GameObject> miniaturas = new List<GameObject>();
 
-    void Start()
+    IEnumerator Start()
     {
         string path = carpeta() + "/ejercicios.json";
         if (File.Exists(path))
@@ -32,11 +32,14 @@ public class MainViewScript : MonoBehaviour
             Debug.LogError("Cannot find file!");
         }
 
+        goToPage(GameState.Instance.CurrentPageBookSelected);
+
+        // Un frame después, cuando el Start de la barra ya ha puesto la paleta ES_ES
+        yield return null;
         if (GameState.Instance.ActiveUserLanguaje.Contains("_DEMO"))
         {
             upperBar.IsDemoVersion();
         }
-        goToPage(GameState.Instance.CurrentPageBookSelected);
     }
 
     private string carpeta()

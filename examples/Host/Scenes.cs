@@ -128,25 +128,29 @@ public static partial class Scenes
         m.parentLayout = Obj("miniaturas", m.transform);
         m.m_ThumbnailItemPrefab = Fill(Add<CancipnPaginasPlaceholderScript>("Actividad", m.transform, false)).gameObject;
 
-        // Pestañas: P, unidades 1 a 10, AC, índice y actividades
+        // Pestañas: P, unidades 1 a 10, AC, índice y actividades; en el inspector la P seleccionada y las demás moradas
         string[] labels = { "P", "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "AC", "Indice", "Actividades" };
+        Color morado = new Color(0.41960785f, 0.003921569f, 0.29411766f, 1);
         u.minis = new List<Image>();
         u.textos = new List<Text>();
         foreach (string label in labels)
         {
             Image tab = Add<Image>("Tab" + label, u.transform);
             tab.gameObject.AddComponent<Button>();
+            tab.color = label == "P" ? Color.white : morado;
             u.minis.Add(tab);
             if (u.textos.Count < 12)
             {
                 Text text = Add<Text>("Label", tab.transform);
                 text.text = label;
+                text.color = label == "P" ? new Color(0, 0, 0, 1) : new Color(1, 1, 1, 0.8f);
                 u.textos.Add(text);
             }
         }
         u.indexBtn = Add<RawImage>("indexBtn", u.minis[12].transform);
         u.actividadesBtn = Add<RawImage>("actividadesBtn", u.minis[13].transform);
         u.flautaPestanya = Add<Image>("TabFlauta", u.transform).gameObject;
+        u.flautaPestanya.GetComponent<Image>().color = morado;
         u.flautaPestanya.AddComponent<Button>();
         u.falutaBtn = Add<RawImage>("falutaBtn", u.flautaPestanya.transform);
         u.metronomoScreen = Obj("metronomoScreen", u.transform);
@@ -188,6 +192,7 @@ public static partial class Scenes
         PestanyaVideoPentagramaScript tab = Add<PestanyaVideoPentagramaScript>("Pestanya", Obj("pestanyas", v.pestanyaEfecto.transform).transform, false);
         tab.parent = v;
         v.pestanyaPrefab = Fill(tab).gameObject;
+        tab.pestanyaImg.color = new Color(0.46666667f, 0.46666667f, 0.46666667f, 1f);
         v.videoPlayer = Add<UniversalMediaPlayer>("videoPlayer", v.transform);
         Fill(v, v.pestanyaEfecto.transform);
         return v.gameObject;
