@@ -84,6 +84,5 @@ public class DraggableScript : MonoBehaviour
     public bool IsPlacedOnContainer
     {
         get { return isPlacedOnContainer; }
-        set { isPlacedOnContainer = value; }
     }
 }

@@ -53,9 +53,17 @@ public static partial class Scenes
         }
         Add<Button>("btnBackSplash", viewer.successSplash.transform).gameObject.AddComponent<Image>();
 
-        viewer.audioSourceSuccess = Add<AudioSource>("audioSourceSuccess", viewer.transform);
-        viewer.audioSourceFail = Add<AudioSource>("audioSourceFail", viewer.transform);
-        viewer.audioSourceBounce = Add<AudioSource>("audioSourceBounce", viewer.transform);
+        viewer.audioSourceSuccess = Sound("success", viewer.transform);
+        viewer.audioSourceFail = Sound("fail", viewer.transform);
+        viewer.audioSourceBounce = Sound("bounce", viewer.transform);
         viewer.audioSourceMulti = Add<AudioSource>("audioSourceMulti", viewer.transform);
+    }
+
+    // A source with its effect: a silent placeholder clip of one second
+    static AudioSource Sound(string name, Transform parent)
+    {
+        AudioSource source = Add<AudioSource>("audioSource_" + name, parent);
+        source.clip = AudioClip.Create(name, 8000, 1, 8000, false);
+        return source;
     }
 }

@@ -70,6 +70,11 @@ namespace UnityEngine
     {
         public float length { get; private set; }
 
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, length = lengthSamples / (float)frequency };
+        }
+
         // The length of a PCM WAV: data bytes over the header's bytes per second.
         internal static AudioClip FromWav(string name, byte[] wav)
         {
