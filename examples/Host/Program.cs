@@ -47,16 +47,9 @@ public static class Program
                 Find(w[1]).GetComponent<tk2dUIDragItem>().DragTo(new Vector3(Number(xy[0]), Number(xy[1]), 0));
                 return;
         }
-        if (w.Length < 3)
-        {
-            Find(w[0]).SendMessage(w[1]);
-        }
-        else
-        {
-            int n;
-            GameObject go = int.TryParse(w[2], out n) ? null : Find(w[2], false);
-            Find(w[0]).SendMessage(w[1], int.TryParse(w[2], out n) ? n : go != null ? (object)go : w[2]);
-        }
+        int n;
+        object arg = w.Length < 3 ? null : int.TryParse(w[2], out n) ? n : (object)Find(w[2], false) ?? w[2];
+        Find(w[0]).SendMessage(w[1], arg);
     }
 
     static float Number(string s)
