@@ -21,21 +21,35 @@ namespace UMP
         public long Time { get { return (long)(seconds * 1000); } set { seconds = value / 1000f; } }
         public float Position { get { return Length > 0 ? seconds / Length : 0; } set { seconds = value * Length; } }
 
+        string lengthOf;
+        float length;
+
+        // Read from the file once per Path, not every frame
         float Length
         {
             get
             {
-                if (!File.Exists(Path)) return 0;
-                byte[] data = File.ReadAllBytes(Path);
-                for (int i = 4; i + 24 < data.Length; i++)
+                if (Path != lengthOf)
                 {
-                    if (data[i] == 'm' && data[i + 1] == 'v' && data[i + 2] == 'h' && data[i + 3] == 'd' && data[i + 4] == 0)
-                    {
-                        return Word(data, i + 20) / (float)Word(data, i + 16);
-                    }
+                    lengthOf = Path;
+                    length = ReadLength(Path);
                 }
-                return AudioClip.FromWav(Path, data).length;
+                return length;
             }
+        }
+
+        static float ReadLength(string path)
+        {
+            if (!File.Exists(path)) return 0;
+            byte[] data = File.ReadAllBytes(path);
+            for (int i = 4; i + 24 < data.Length; i++)
+            {
+                if (data[i] == 'm' && data[i + 1] == 'v' && data[i + 2] == 'h' && data[i + 3] == 'd' && data[i + 4] == 0)
+                {
+                    return Word(data, i + 20) / (float)Word(data, i + 16);
+                }
+            }
+            return AudioClip.FromWav(path, data).length;
         }
 
         static uint Word(byte[] data, int at)

@@ -95,7 +95,8 @@ namespace UnityEngine
                 nextFrame.Remove(load);
                 load();
             }
-            foreach (Behaviour b in Live())
+            List<Behaviour> live = Live();
+            foreach (Behaviour b in live)
             {
                 if (!b.started && Alive(b))
                 {
@@ -104,7 +105,7 @@ namespace UnityEngine
                     if (r is IEnumerator) Start((MonoBehaviour)b, (IEnumerator)r);
                 }
             }
-            foreach (Behaviour b in Live())
+            foreach (Behaviour b in live)
             {
                 if (b.started && Alive(b)) Call(b, "Update");
             }
