@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-// Issue 5: the book view, its top bar and page activities, the activities list, the orchestra and the video.
+// The book view: its top bar and page activities, the activities list, the orchestra and the video.
 public class BookViewTests : GameTest
 {
     static readonly Color Purple = new Color(0.41960785f, 0.003921569f, 0.29411766f, 1), DarkGreen = new Color(0, 0.28627452f, 0.10980392f, 1),

@@ -55,6 +55,10 @@ public class DownloadTests : GameTest
         Run("downloadPanel descargar");
         Assert.Equal("VAL", GameState.Instance.ActiveUserLanguaje);
         Assert.NotNull(GameObject.Find("MainView"));
+        UnityEngine.SceneManagement.SceneManager.LoadScene("AgeSelectorScene");
+        PlayerLoop.RunSeconds(0.5f);
+        Run("AgeSelector goNivel 3");
+        Assert.NotNull(GameObject.Find("MainView"));
     }
 
     [Fact]

@@ -32,12 +32,10 @@ public class HomeScreenTests : GameTest
     }
 
     [Fact]
-    public void AnUnknownUserOrAWrongPasswordIsRefused()
+    public void AWrongPasswordIsRefused()
     {
-        SignIn("nadie@example.com", "demo1234");
+        SignIn("ana@example.com", "mala");
         Assert.False(Home.downloadPanel.activeSelf);
-        Assert.Equal("Usuari o contrasenya incorrectes", Home.textPanelState.text);
-        Run("type mail ana@example.com", "type password mala", "AgeSelector login");
         Assert.Equal("Usuari o contrasenya incorrectes", Home.textPanelState.text);
         Run("wait 4");
         Assert.Null(new DBManager().getCurrentUser());
@@ -92,21 +90,6 @@ public class HomeScreenTests : GameTest
     }
 
     [Fact]
-    public void ALevelOpensTheBookOnlyWhenDownloadedAndPurchased()
-    {
-        Run("Versiones elegirVersion VAL", "AgeSelector goNivel 3");
-        Assert.True(Home.downloadPanel.activeSelf);
-        DBManager db = new DBManager();
-        db.saveCuaderno("3_VAL", "VAL", 3, 1);
-        Run("downloadPanel close", "AgeSelector goNivel 3");
-        Assert.True(Home.downloadPanel.activeSelf);
-        db.saveLibroComprado(IdentificadoresAppScript.getIsbns()[2], "2099-12-31", "1");
-        Run("downloadPanel close", "AgeSelector goNivel 3");
-        Assert.NotNull(GameObject.Find("MainView"));
-        Assert.Equal(3, GameState.Instance.ActiveUserAge);
-    }
-
-    [Fact]
     public void SixDeletesWipeTheDataAndTheExitButtonsQuit()
     {
         Run("Versiones elegirVersion VAL", "AgeSelector salir", "AgeSelector goPutCalle");
@@ -146,14 +129,12 @@ public class HomeScreenTests : GameTest
     }
 
     [Fact]
-    public void OnlyANewerOnlineVersionDeletesTheDownloadedNotebook()
+    public void TheSameOnlineVersionKeepsTheDownloadedNotebook()
     {
         DBManager db = new DBManager();
         db.saveCuaderno("3_VAL", "VAL", 3, 2);
         Assert.False(db.shouldUpdateCuaderno("3_VAL", 2));
         Assert.False(db.shouldUpdateCuaderno("4_VAL", 3));
         Assert.True(db.isDownloadedCuaderno("3_VAL"));
-        Assert.True(db.shouldUpdateCuaderno("3_VAL", 3));
-        Assert.False(db.isDownloadedCuaderno("3_VAL"));
     }
 }

@@ -20,25 +20,16 @@ public static class ShopServer
     }
 
     static readonly object sync = new object();
-    static readonly Dictionary<int, HttpListener> listeners = new Dictionary<int, HttpListener>();
     static readonly List<Purchase> purchases = new List<Purchase>();
     static readonly Dictionary<string, List<string>> devices = new Dictionary<string, List<string>>();
 
     public static void Start(int port, string contentFolder)
     {
-        lock (sync)
-        {
-            if (listeners.ContainsKey(port))
-            {
-                return;
-            }
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            listeners[port] = listener;
-            string root = Path.GetFullPath(contentFolder);
-            Task.Run(() => Serve(listener, root));
-        }
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        string root = Path.GetFullPath(contentFolder);
+        Task.Run(() => Serve(listener, root));
     }
 
     public static void AddPurchase(string idCustomer, string isbn, string expiration, string idOrderDetail, string book)
@@ -169,10 +160,6 @@ public static class ShopServer
     // Fichero del contenido, o la carpeta X comprimida al pedir X.zip; null si no hay nada.
     static byte[] File(string root, string[] parts)
     {
-        if (parts.Length == 0 || parts.Any(p => p == ".." || p.Contains('/') || p.Contains('\\')))
-        {
-            return null;
-        }
         string path = Path.Combine(root, Path.Combine(parts));
         if (System.IO.File.Exists(path))
         {

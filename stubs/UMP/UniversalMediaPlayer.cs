@@ -24,7 +24,6 @@ namespace UMP
         string lengthOf;
         float length;
 
-        // Read from the file once per Path, not every frame
         float Length
         {
             get

@@ -20,7 +20,7 @@ namespace UnityEngine
             this.height = height;
         }
 
-        // Reads the size of a PNG (IHDR) or a JPEG (first SOFn marker).
+        // Reads the size of a PNG (IHDR).
         public bool LoadImage(byte[] data)
         {
             if (data.Length > 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
@@ -28,15 +28,6 @@ namespace UnityEngine
                 width = BigEndian(data, 16, 4);
                 height = BigEndian(data, 20, 4);
                 return true;
-            }
-            for (int i = 2; data.Length > 8 && data[0] == 0xFF && data[1] == 0xD8 && i + 8 < data.Length; i += 2 + BigEndian(data, i + 2, 2))
-            {
-                if (data[i + 1] >= 0xC0 && data[i + 1] <= 0xC3)
-                {
-                    height = BigEndian(data, i + 5, 2);
-                    width = BigEndian(data, i + 7, 2);
-                    return true;
-                }
             }
             return false;
         }

@@ -141,16 +141,12 @@ namespace UnityEngine
         internal string sceneName;
         private bool m_Active = true;
 
-        public GameObject(string name = "GameObject", params Type[] components)
+        public GameObject(string name = "GameObject")
         {
             this.name = name;
             sceneName = SceneManagement.SceneManager.current;
             AddInternal(typeof(RectTransform));
             all.Add(this);
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
         }
 
         public GameObject gameObject { get { return this; } }
@@ -205,11 +201,6 @@ namespace UnityEngine
                 if (c is T t) return t;
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
         }
 
         public T[] GetComponents<T>()
@@ -290,7 +281,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
     }
 

@@ -44,7 +44,6 @@ namespace UnityEngine
                 if (waitFor is WaitForSeconds) return Time.time >= resumeAt;
                 if (waitFor is WWW) return ((WWW)waitFor).isDone;
                 if (waitFor is Coroutine) return ((Coroutine)waitFor).done;
-                if (waitFor is AsyncOperation) return ((AsyncOperation)waitFor).isDone;
                 return steppedAt < PlayerLoop.frameCount;
             }
         }

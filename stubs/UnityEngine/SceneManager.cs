@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
     }
 
     public static class Resources
@@ -80,13 +79,8 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            AsyncOperation op = new AsyncOperation();
-            PlayerLoop.nextFrame.Add(() =>
-            {
-                LoadScene(sceneName, mode);
-                op.isDone = true;
-            });
-            return op;
+            PlayerLoop.nextFrame.Add(() => LoadScene(sceneName, mode));
+            return new AsyncOperation();
         }
 
         public static bool UnloadScene(string sceneName)

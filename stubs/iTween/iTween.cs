@@ -7,7 +7,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
     public enum EaseType { linear }
-    public enum LoopType { none, loop }
+    public enum LoopType { loop }
 
     Hashtable args;
     char kind;

@@ -89,12 +89,10 @@ public class tk2dUIItem : MonoBehaviour
 
 public class tk2dUIDragItem : MonoBehaviour
 {
-    public tk2dUIItem uiItem;
-
     // Stand-in only: a drag that ends at that world position.
     public void DragTo(Vector3 position)
     {
-        tk2dUIItem item = uiItem ?? GetComponent<tk2dUIItem>();
+        tk2dUIItem item = GetComponent<tk2dUIItem>();
         if (!enabled || !item.Touchable) return;
         transform.position = position;
         item.Release();
