@@ -75,9 +75,19 @@ public class DownloadsManager : MonoBehaviour
         string cuaderno = download.pack.Cuaderno;
         int edad = int.Parse(cuaderno.Split('_')[0]);
         string languaje = cuaderno.Substring(cuaderno.IndexOf('_') + 1);
-        using (ZipArchive zip = new ZipArchive(new MemoryStream(www.bytes)))
+        try
         {
-            zip.ExtractToDirectory(Path.Combine(Application.persistentDataPath, cuaderno), true);
+            using (ZipArchive zip = new ZipArchive(new MemoryStream(www.bytes)))
+            {
+                zip.ExtractToDirectory(Path.Combine(Application.persistentDataPath, cuaderno), true);
+            }
+        }
+        catch (InvalidDataException e)
+        {
+            Debug.Log("Error al descomprimir " + download.pack.Url + ": " + e.Message);
+            download.downloadError = true;
+            download.DownloadProgress = -1;
+            yield break;
         }
 
         // La versión del cuaderno es la que da la dirección de versiones en este momento

@@ -18,6 +18,7 @@ public class PestanyaVideoPentagramaScript : MonoBehaviour
 	public void loadThisSong(){
 
 		StartCoroutine(parent.loadSong(urlVideo,urlImage));
+		parent.desselec();
 		pestanyaImg.color = new Color(1,1,1,1);
 	}
 	

@@ -180,18 +180,17 @@ public abstract class ViewerController : MonoBehaviour
         txtInfoBox.text = UtilitiesViewers.getLanguageValue(card.Statement) ?? "";
         infoBox.SetActive(true);
         GameState.Instance.setGamePaused(true);
-    }
-
-    // En una ficha con Scroll el juego sigue en pausa hasta onCompleteScroll del visor.
-    public void hideInfoBox()
-    {
-        infoBox.SetActive(false);
+        // En una ficha con Scroll el fondo se desplaza con la ficha; onCompleteScroll del visor muestra el primer objetivo.
         if (HasScroll && !infoShow)
         {
             infoShow = true;
             StartCoroutine("doScroll");
-            return;
         }
+    }
+
+    public void hideInfoBox()
+    {
+        infoBox.SetActive(false);
         infoShow = true;
         GameState.Instance.setGamePaused(false);
     }

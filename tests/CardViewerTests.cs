@@ -190,6 +190,29 @@ public class CardViewerTests : GameTest
     }
 
     [Fact]
+    public void AScrollCardPansOnceWithTheCardThenShowsItsTargetsOneByOneToTheSplash()
+    {
+        OpenCard(2, c =>
+        {
+            c.Scroll = true;
+            c.Pages[0].Buttons.Clear();
+        });
+        Run("Viewer clickInfoBoxNew", "wait 2");
+        Assert.NotEqual(0, Select.sprBackground.transform.position.x);
+        Assert.Null(Select.getObjetivoPrefab());
+        Run("wait 4");
+        Assert.Equal(0, Select.sprBackground.transform.position.x, 2);
+        GameObject first = Select.getObjetivoPrefab();
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveScript>());
+        Run("tap Touchable_" + first.GetComponent<ObjectiveScript>().Objective.ListTouchablesIds[0], "wait 1.5");
+        Assert.Equal("1 / 2", Find<Text>("ObjetivosCounter").text);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveScript>());
+        Run("tap Touchable_" + Select.getObjetivoPrefab().GetComponent<ObjectiveScript>().Objective.ListTouchablesIds[0], "wait 2");
+        Assert.True(Select.SuccessSplashShowing);
+        Assert.Equal(3, SavedStars("3F2"));
+    }
+
+    [Fact]
     public void WithMarkAllObjectivesTheNextTargetComesOnlyOnceTheCurrentOneIsComplete()
     {
         OpenCard(2, c =>

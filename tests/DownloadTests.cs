@@ -85,6 +85,13 @@ public class DownloadTests : GameTest
         Run("downloadPanel close");
         Assert.Null(DownloadsManager.Instance.isDownloadingPack(demo5));
         Assert.False(new DBManager().isDownloadedCuaderno("5_VAL_DEMO"));
+
+        File.WriteAllText(Path.Combine(content, "files.example/andantino/5_VAL_DEMO.zip"), "not a zip");
+        Run("AgeSelector goNivel 5", "downloadPanel descargarDemo", "wait 1");
+        Assert.Equal("Error en la descàrrega", Panel.panelNoIternetTxt.text);
+        Run("downloadPanel close");
+        Assert.Null(DownloadsManager.Instance.isDownloadingPack(demo5));
+        Assert.False(new DBManager().isDownloadedCuaderno("5_VAL_DEMO"));
     }
 
     [Fact]

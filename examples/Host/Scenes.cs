@@ -194,6 +194,8 @@ public static partial class Scenes
         v.pestanyaPrefab = Fill(tab).gameObject;
         tab.pestanyaImg.color = new Color(0.46666667f, 0.46666667f, 0.46666667f, 1f);
         v.videoPlayer = Add<UniversalMediaPlayer>("videoPlayer", v.transform);
+        v.videoPlayer.PositionChangedTarget = v.gameObject;
+        v.videoPlayer.PositionChangedMethod = "time";
         Fill(v, v.pestanyaEfecto.transform);
         return v.gameObject;
     }

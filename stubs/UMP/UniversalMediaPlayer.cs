@@ -10,6 +10,9 @@ namespace UMP
     {
         public string Path;
         public float Volume;
+        // The position-changed event of the inspector: a method of the target, sent each frame while playing.
+        public GameObject PositionChangedTarget;
+        public string PositionChangedMethod;
         float seconds;
 
         public bool IsPlaying { get; private set; }
@@ -58,7 +61,9 @@ namespace UMP
 
         void Update()
         {
-            if (IsPlaying && (seconds += UnityEngine.Time.deltaTime) >= Length) Stop();
+            if (!IsPlaying) return;
+            if ((seconds += UnityEngine.Time.deltaTime) >= Length) Stop();
+            if (PositionChangedTarget) PositionChangedTarget.SendMessage(PositionChangedMethod);
         }
     }
 }
