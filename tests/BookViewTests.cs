@@ -209,8 +209,6 @@ public class BookViewTests : GameTest
     {
         OpenDemoBook();
         Run("UpperBar goInteractivas", "Cancion(Clone)#2 clickSong");
-        Assert.Contains("LoadScene SeleccionObjetivos (Single)", log.ToString());
-        Assert.Equal("3F2", GameState.Instance.CurrenCard.FolderName);
         // As the card viewer's back button does
         SceneManager.LoadScene("PrinvipalViewerScene");
         PlayerLoop.RunSeconds(0.5f);

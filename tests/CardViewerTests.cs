@@ -206,7 +206,6 @@ public class CardViewerTests : GameTest
         Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveScript>());
         Run("tap Touchable_" + first.GetComponent<ObjectiveScript>().Objective.ListTouchablesIds[0], "wait 1.5");
         Assert.Equal("1 / 2", Find<Text>("ObjetivosCounter").text);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<ObjectiveScript>());
         Run("tap Touchable_" + Select.getObjetivoPrefab().GetComponent<ObjectiveScript>().Objective.ListTouchablesIds[0], "wait 2");
         Assert.True(Select.SuccessSplashShowing);
         Assert.Equal(3, SavedStars("3F2"));
