@@ -104,6 +104,20 @@ public class HomeScreenTests : GameTest
     }
 
     [Fact]
+    public void LoadAssetBundleHandsOnTheBundleOfAFileAndNullForAMissingOne()
+    {
+        string file = Path.Combine(Application.persistentDataPath, "bundle");
+        File.WriteAllText(file, "bundle");
+        AssetBundle found = null, missing = new AssetBundle();
+        Home.StartCoroutine(AssetsManager.Instance.loadAssetBundle(file, b => found = b));
+        Home.StartCoroutine(AssetsManager.Instance.loadAssetBundle(file + "2", b => missing = b));
+        PlayerLoop.RunFrame();
+        Assert.NotNull(found);
+        Assert.Null(missing);
+        Assert.Contains("Error cargando el AssetBundle. Ruta: " + file + "2", log.ToString());
+    }
+
+    [Fact]
     public void APurchaseCountsUntilItsExpirationDay()
     {
         DBManager db = new DBManager();
