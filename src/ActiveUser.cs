@@ -3,7 +3,7 @@ using SQLite4Unity3d;
 
 public class ActiveUser  {
 
-	[PrimaryKey, AutoIncrement]
+	[PrimaryKey]
 	public string name { get; set; }
 	public int identifier { get; set; }
 	public int cara { get; set; }

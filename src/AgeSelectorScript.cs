@@ -93,7 +93,7 @@ public class AgeSelectorScript : MonoBehaviour
 
                 if (GameState.Instance.HasInternet)
                 {
-                    StartCoroutine(metodo4(dBManager.getCurrentUser().email, dBManager.getCurrentUser().pass));
+                    StartCoroutine(metodo4(dBManager.getCurrentUser().email, dBManager.getCurrentUser().pass, true));
                 }
 
             } else {
@@ -308,7 +308,7 @@ public class AgeSelectorScript : MonoBehaviour
 
 
 
-	public IEnumerator metodo4(string userm4, string pass)
+	public IEnumerator metodo4(string userm4, string pass, bool passHashed = false)
 	{
 
 		yield return 0;
@@ -328,7 +328,7 @@ public class AgeSelectorScript : MonoBehaviour
       
         byte[] stringBytes = Encoding.ASCII.GetBytes(salt + passwordString);
         byte[] hashedBytesNoSalt = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
-        string hashedString = System.BitConverter.ToString(hashedBytesNoSalt).Replace("-","").ToLower();
+        string hashedString = passHashed ? passwordString : System.BitConverter.ToString(hashedBytesNoSalt).Replace("-","").ToLower();
 
 
         stringBytes = Encoding.ASCII.GetBytes(salt + userString + hashedString);
@@ -412,7 +412,16 @@ public class AgeSelectorScript : MonoBehaviour
                 else
                 {
 
-                    response1 = Encoding.ASCII.GetString(AES_Decrypt(www.bytes));
+                    bytesDecrypted = AES_Decrypt(www.bytes);
+
+                    if (bytesDecrypted == null)
+                    {
+                        Debug.LogError("*** ERROR: No se ha podido desencriptar la cadena recibida del servidor.");
+                        userPanelState.SetActive(false);
+                        yield break;
+                    }
+
+                    response1 = Encoding.ASCII.GetString(bytesDecrypted);
                    
 
                     ProductsData loadedData = JsonUtility.FromJson<ProductsData>("{\"items\":" + response1 + "}");
@@ -537,7 +546,7 @@ public class AgeSelectorScript : MonoBehaviour
 			CurrentUser usr = new CurrentUser ();
 			usr.name = userString.Split('@')[0];
 			usr.email = userString;
-			usr.pass = passwordString;
+			usr.pass = hashedString;
             usr.version = GameState.Instance.ActiveUserLanguaje; 
 
             dBManager.saveUser (usr);

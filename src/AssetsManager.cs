@@ -20,7 +20,7 @@ public class AssetsManager : MonoBehaviour {
 	public static AssetsManager Instance{
 		get{
 			if(instance == null)
-				new AssetsManager();
+				new GameObject("AssetsManager").AddComponent<AssetsManager>();
 			return instance;
 		}
 	}

@@ -4,7 +4,7 @@ using SQLite4Unity3d;
 public class CuadernoDescargado  {
 
 
-    [PrimaryKey, AutoIncrement]
+    [PrimaryKey]
     public string cuaderno { get; set; }
     public string languaje { get; set; }
     public int version { get; set; }

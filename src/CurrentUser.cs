@@ -3,7 +3,7 @@ using SQLite4Unity3d;
 
 public class CurrentUser {
 
-	[AutoIncrement,PrimaryKey]
+	[PrimaryKey]
 	public string name { get; set; }
     public string version { get; set; }
     public string email { get; set; }

@@ -5,7 +5,7 @@ using SQLite4Unity3d;
 /// </summary>
 public class Metronomo
 {
-    [PrimaryKey, AutoIncrement]
+    [PrimaryKey]
     public string idDetail { get; set; }
     public string isbn { get; set; }
     public string expiration { get; set; }

@@ -220,8 +220,8 @@ public class OrquestaScript : MonoBehaviour
 				// Checks consecutive key pairs [k(i), k(i+1)], which depends on the dictionary
 				// keeping insertion order and on "fondos" listing times in ascending order.
 				for(int i =0; i<imagenes.Keys.Count-1; i++){
-					float keuAux = float.Parse(imagenes.Keys.ToList()[i+1]);
-					if(float.Parse(imagenes.Keys.ToList()[i])<=pestanya.audioSrc.time && 
+					float keuAux = float.Parse(imagenes.Keys.ToList()[i+1], System.Globalization.CultureInfo.InvariantCulture);
+					if(float.Parse(imagenes.Keys.ToList()[i], System.Globalization.CultureInfo.InvariantCulture)<=pestanya.audioSrc.time && 
 						pestanya.audioSrc.time <= keuAux){
 						Debug.Log("Carga la imagen " + imagenes.Keys.ToList()[i] + ", time: " +pestanya.audioSrc.time );
 						if(!fondoImagen.texture.name.Equals (imagenes.Keys.ToList()[i])){

@@ -5,7 +5,7 @@ using SQLite4Unity3d;
 /// </summary>
 public class Puntuacion
 {
-    [PrimaryKey, AutoIncrement]
+    [PrimaryKey]
     public string ficha { get; set; }
     public string cuaderno { get; set; }
     public int Stars { get; set; }

@@ -181,10 +181,9 @@ public class SeleccionArrastreScript : ViewerController
                 prefab.SetActive(false);
             }
 
-            // The int Random.Range excludes the max, so the last draggable is never picked first.
-            // With 4 draggables the start index is 0, 1 or 2. An empty list makes the indexer
-            // throw.
-            index = Random.Range(0, currentPage.ListDraggablesPrefabs.Count - 1);
+            // The int Random.Range excludes the max, so any draggable may be picked first. An empty
+            // list makes the indexer throw.
+            index = Random.Range(0, currentPage.ListDraggablesPrefabs.Count);
             GameObject prefabMostrar = currentPage.ListDraggablesPrefabs[index];
 
             prefabMostrar.SetActive(true);
@@ -351,7 +350,7 @@ public class SeleccionArrastreScript : ViewerController
         draggable.gameObject.GetComponent<tk2dSprite>().SetSprite(UtilitiesViewers.stringWithoutExtension(draggable.GetComponent<DraggableScript>().Draggable.ImageName));
 
         Vector3 posInitial = new Vector3(draggable.GetComponent<DraggableScript>().Draggable.PosInitialX, draggable.GetComponent<DraggableScript>().Draggable.PosInitialY, 0);
-        draggable.transform.position = posInitial;
+        draggable.transform.localPosition = posInitial;
 
         draggable.GetComponent<tk2dUIDragItem>().enabled = true;
 

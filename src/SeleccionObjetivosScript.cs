@@ -683,8 +683,8 @@ public class SeleccionObjetivosScript : ViewerController
 
 
     /// <summary>
-    /// In single-target mode the target was already shown in showElements, so there is nothing to
-    /// do here.
+    /// In single-target mode the target was already shown in showElements, so only the touchables
+    /// hidden on scroll cards are shown again.
     /// </summary>
     private IEnumerator showFirstObjetivo(float delay)
     {
@@ -693,7 +693,7 @@ public class SeleccionObjetivosScript : ViewerController
 
         if (HasObjetivoUnico)
         {
-            //nada (ya se mostró antes)
+            activateContainers();
         }
         else
         {

@@ -139,10 +139,11 @@ public class UpperBarScript : MonoBehaviour {
         foreach (Image t in minis)
         {
 
-            // For non-ES languages the flute tab is also recoloured here, once per mini.
+            // The flute tab is recoloured with the minis, once per mini.
             if (GameState.Instance.ActiveUserLanguaje.Contains("ES_ES"))
             {   
                 t.color = new Color(0, 0.28627452f, 0.10980392f, 1);
+                flautaPestanya.GetComponent<Image>().color = new Color(0, 0.28627452f, 0.10980392f, 1);
                 
             }
             else

@@ -92,6 +92,9 @@ public class CardViewerTests : GameTest
         Run("drag Draggable_d1 -200 100");
         Assert.Equal(1, Drag.currentPage.Fails);
         Assert.Equal(1, Drag.currentPage.SuccessCounter);
+        Program.Find("PagesContainer").transform.position = new Vector3(10, 0, 0);
+        Run("drag Draggable_d3 210 100");
+        Assert.Equal("260,-200", At("Draggable_d3"));
     }
 
     [Fact]
@@ -209,6 +212,18 @@ public class CardViewerTests : GameTest
         Run("tap Touchable_" + Select.getObjetivoPrefab().GetComponent<ObjectiveScript>().Objective.ListTouchablesIds[0], "wait 2");
         Assert.True(Select.SuccessSplashShowing);
         Assert.Equal(3, SavedStars("3F2"));
+    }
+
+    [Fact]
+    public void AOneTargetScrollCardShowsItsTouchablesAfterThePan()
+    {
+        OpenCard(2, c =>
+        {
+            c.Scroll = true;
+            c.Pages[0].Objectives.RemoveAt(1);
+        });
+        Run("Viewer clickInfoBoxNew", "wait 6", "tap Touchable_t1", "wait 2");
+        Assert.NotNull(GameObject.Find("Button_b1"));
     }
 
     [Fact]

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -53,10 +56,47 @@ public class HomeScreenTests : GameTest
         Run("wait 4");
         Assert.False(Home.userPanel.activeSelf);
         Assert.Equal("ana", Home.userTxt.text);
+        Assert.NotEqual("demo1234", new DBManager().getCurrentUser().pass);
         SceneManager.LoadScene("AgeSelectorScene");
         PlayerLoop.RunSeconds(0.5f);
         Assert.Equal("ana", Home.userTxt.text);
         Assert.True(Home.btnsDemo[2].activeSelf);
+        Run("wait 1");
+        Assert.Equal("L'usuari no té compres", Home.textPanelState.text);
+    }
+
+    [Fact]
+    public void AnUnreadablePurchasesAnswerClosesThePanelAndKeepsNoUser()
+    {
+        // A relay to the stand-in that answers the purchases request with bytes that don't decrypt
+        string shop = Environment.GetEnvironmentVariable("UNITY_WWW_PROXY");
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        string relayUrl = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+        free.Stop();
+        HttpListener relay = new HttpListener();
+        relay.Prefixes.Add(relayUrl);
+        relay.Start();
+        Task.Run(async () =>
+        {
+            using HttpClient http = new HttpClient();
+            while (relay.IsListening)
+            {
+                HttpListenerContext c = await relay.GetContextAsync();
+                string form = new StreamReader(c.Request.InputStream).ReadToEnd();
+                byte[] answer = form.Contains("getBooksBought") ? Encoding.ASCII.GetBytes("spoilt")
+                    : await (await http.PostAsync(shop + c.Request.RawUrl, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded"))).Content.ReadAsByteArrayAsync();
+                c.Response.OutputStream.Write(answer);
+                c.Response.Close();
+            }
+        });
+        Environment.SetEnvironmentVariable("UNITY_WWW_PROXY", relayUrl);
+        SignIn("ana@example.com", "demo1234");
+        Run("wait 1");
+        relay.Stop();
+        Assert.Contains("No se ha podido desencriptar", log.ToString());
+        Assert.False(Home.userPanelState.activeSelf);
+        Assert.Null(new DBManager().getCurrentUser());
     }
 
     [Fact]

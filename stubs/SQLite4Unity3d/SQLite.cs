@@ -10,6 +10,4 @@ namespace SQLite4Unity3d
     }
 
     public class PrimaryKeyAttribute : Attribute { }
-
-    public class AutoIncrementAttribute : Attribute { }
 }
