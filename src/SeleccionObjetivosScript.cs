@@ -684,7 +684,7 @@ public class SeleccionObjetivosScript : ViewerController
 
     /// <summary>
     /// In single-target mode the target was already shown in showElements, so only the touchables
-    /// hidden on scroll cards are shown again.
+    /// are shown again.
     /// </summary>
     private IEnumerator showFirstObjetivo(float delay)
     {
@@ -693,13 +693,15 @@ public class SeleccionObjetivosScript : ViewerController
 
         if (HasObjetivoUnico)
         {
-            activateContainers();
+            //nada (ya se mostró antes)
         }
         else
         {
             StartCoroutine(getNewRandomObjetivo());
-            activateContainers();
         }
+
+        // The touchables hidden on scroll cards are shown again in both modes.
+        activateContainers();
 
 
 
