@@ -93,7 +93,7 @@ public class AgeSelectorScript : MonoBehaviour
 
                 if (GameState.Instance.HasInternet)
                 {
-                    StartCoroutine(metodo4(dBManager.getCurrentUser().email, dBManager.getCurrentUser().pass, true));
+                    StartCoroutine(signIn(dBManager.getCurrentUser().email, dBManager.getCurrentUser().pass, true));
                 }
 
             } else {
@@ -173,20 +173,20 @@ public class AgeSelectorScript : MonoBehaviour
 		{
 
             byte[] stringBytes = Encoding.ASCII.GetBytes(salt + aux.idDetail + SystemInfo.deviceUniqueIdentifier);
-            byte[] hashedBytesNoSalt = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
-            string hashedTokenAddDevide = System.BitConverter.ToString(hashedBytesNoSalt).Replace("-", "").ToLower();
+            byte[] hashedBytes = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
+            string hashedTokenDelDevice = System.BitConverter.ToString(hashedBytes).Replace("-", "").ToLower();
 
             // Borramos el dispositivo en el servidor
-            var formAddDevice = new WWWForm();
+            var formDelDevice = new WWWForm();
 
-            formAddDevice.AddField("id_order_detail", aux.idDetail);
-            formAddDevice.AddField("function", "delDevice");
-            formAddDevice.AddField("device", SystemInfo.deviceUniqueIdentifier);
-            formAddDevice.AddField("token", hashedTokenAddDevide);
+            formDelDevice.AddField("id_order_detail", aux.idDetail);
+            formDelDevice.AddField("function", "delDevice");
+            formDelDevice.AddField("device", SystemInfo.deviceUniqueIdentifier);
+            formDelDevice.AddField("token", hashedTokenDelDevice);
 
             string urlTienda = "https://panel.example/itbook/";
 
-            WWW www = new WWW(urlTienda, formAddDevice);
+            WWW www = new WWW(urlTienda, formDelDevice);
 
             // Esperamos que llegue el mensaje
             yield return www;
@@ -299,7 +299,7 @@ public class AgeSelectorScript : MonoBehaviour
 
         foreach (char stringChar in strRaw)
         {
-            if ((int)stringChar != 65027)
+            if (stringChar != 65027)
                 currentString = currentString + stringChar;
         }
 
@@ -308,7 +308,7 @@ public class AgeSelectorScript : MonoBehaviour
 
 
 
-	public IEnumerator metodo4(string userm4, string pass, bool passHashed = false)
+	public IEnumerator signIn(string userString, string passwordString, bool passHashed = false)
 	{
 
 		yield return 0;
@@ -323,17 +323,14 @@ public class AgeSelectorScript : MonoBehaviour
 		iTween.RotateBy(spinnerPanelState, iTween.Hash("z", -180f,"time",300f, "easetype", "linear", "looptype", iTween.LoopType.loop));
 
 
-        string passwordString = pass;
-        string userString = userm4;
-      
         byte[] stringBytes = Encoding.ASCII.GetBytes(salt + passwordString);
-        byte[] hashedBytesNoSalt = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
-        string hashedString = passHashed ? passwordString : System.BitConverter.ToString(hashedBytesNoSalt).Replace("-","").ToLower();
+        byte[] hashedBytes = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
+        string hashedString = passHashed ? passwordString : System.BitConverter.ToString(hashedBytes).Replace("-","").ToLower();
 
 
         stringBytes = Encoding.ASCII.GetBytes(salt + userString + hashedString);
-        hashedBytesNoSalt = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
-        string hashedToken = System.BitConverter.ToString(hashedBytesNoSalt).Replace("-", "").ToLower();
+        hashedBytes = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
+        string hashedToken = System.BitConverter.ToString(hashedBytes).Replace("-", "").ToLower();
 
         var form = new WWWForm();
 
@@ -369,9 +366,9 @@ public class AgeSelectorScript : MonoBehaviour
                 yield break;
             }
 
-            string response1 = Encoding.ASCII.GetString(bytesDecrypted);
+            string response = Encoding.ASCII.GetString(bytesDecrypted);
 
-            if(response1.Length < 5)
+            if(response.Length < 5)
             {
                 spinnerPanelState.SetActive(false);
 
@@ -380,22 +377,22 @@ public class AgeSelectorScript : MonoBehaviour
             } else
             {
                
-                userIdClass user = JsonUtility.FromJson<userIdClass>(response1.Replace('[', ' ').Replace(']',' '));
+                userIdClass user = JsonUtility.FromJson<userIdClass>(response.Replace('[', ' ').Replace(']',' '));
 
 
                 stringBytes = Encoding.ASCII.GetBytes(salt + user.id_customer);
-                hashedBytesNoSalt = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
-                string hashedTokenCustomer = System.BitConverter.ToString(hashedBytesNoSalt).Replace("-", "").ToLower();
+                hashedBytes = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
+                string hashedTokenCustomer = System.BitConverter.ToString(hashedBytes).Replace("-", "").ToLower();
 
 
 
-                var form2 = new WWWForm();
-                form2.AddField("id_customer", user.id_customer);
-                form2.AddField("function", "getBooksBought");
-                form2.AddField("token", hashedTokenCustomer);
+                var formBooksBought = new WWWForm();
+                formBooksBought.AddField("id_customer", user.id_customer);
+                formBooksBought.AddField("function", "getBooksBought");
+                formBooksBought.AddField("token", hashedTokenCustomer);
 
                 // Hacemos la petición al servidor
-                www = new WWW(urlTienda, form2);
+                www = new WWW(urlTienda, formBooksBought);
 
                 // Esperamos que llegue el mensaje
                 yield return www;
@@ -421,10 +418,10 @@ public class AgeSelectorScript : MonoBehaviour
                         yield break;
                     }
 
-                    response1 = Encoding.ASCII.GetString(bytesDecrypted);
+                    response = Encoding.ASCII.GetString(bytesDecrypted);
                    
 
-                    ProductsData loadedData = JsonUtility.FromJson<ProductsData>("{\"items\":" + response1 + "}");
+                    ProductsData loadedData = JsonUtility.FromJson<ProductsData>("{\"items\":" + response + "}");
 
                     if(loadedData.items.Length < 1)
                     {
@@ -466,8 +463,8 @@ public class AgeSelectorScript : MonoBehaviour
 
 
                                         stringBytes = Encoding.ASCII.GetBytes(salt + aux.id_order_detail);
-                                        hashedBytesNoSalt = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
-                                        string hashedTokenAddDevide = System.BitConverter.ToString(hashedBytesNoSalt).Replace("-", "").ToLower();
+                                        hashedBytes = new MD5CryptoServiceProvider().ComputeHash(stringBytes);
+                                        string hashedTokenAddDevice = System.BitConverter.ToString(hashedBytes).Replace("-", "").ToLower();
 
                                         // Registramos el dispositivo en el servidor
                                         var formAddDevice = new WWWForm();
@@ -475,7 +472,7 @@ public class AgeSelectorScript : MonoBehaviour
                                         formAddDevice.AddField("id_order_detail", aux.id_order_detail);
                                         formAddDevice.AddField("function", "setDevice");
                                         formAddDevice.AddField("device", SystemInfo.deviceUniqueIdentifier);
-                                        formAddDevice.AddField("token", hashedTokenAddDevide); 
+                                        formAddDevice.AddField("token", hashedTokenAddDevice); 
 
                                         www = new WWW(urlTienda, formAddDevice);
 
@@ -556,7 +553,7 @@ public class AgeSelectorScript : MonoBehaviour
 
 		}
 
-	} // End method 4
+	} // End signIn
 
     private IEnumerator checkUpdates()
     {
@@ -606,7 +603,7 @@ public class AgeSelectorScript : MonoBehaviour
 
     public void login()
     {
-        StartCoroutine(metodo4(mail.text,password.text));
+        StartCoroutine(signIn(mail.text,password.text));
     }
 
     public void salir()
