@@ -22,7 +22,7 @@ public class CancipnPaginasPlaceholderScript : MonoBehaviour
     public Texture tip10;
 
     private System.Collections.IDictionary gameData;
-    protected Card notebook;
+    protected Card card;
 
     public void update(System.Collections.IDictionary data)
     {
@@ -77,9 +77,9 @@ public class CancipnPaginasPlaceholderScript : MonoBehaviour
         {
             case 3: 		
                
-                GameObject estaticaGo = (GameObject)Instantiate(Resources.Load("Prefabs/Orquesta", typeof(GameObject)));
-                estaticaGo.SetActive(true);
-                StartCoroutine(estaticaGo.GetComponent<OrquestaScript>().loadData(gameData));
+                GameObject orquestaGo = (GameObject)Instantiate(Resources.Load("Prefabs/Orquesta", typeof(GameObject)));
+                orquestaGo.SetActive(true);
+                StartCoroutine(orquestaGo.GetComponent<OrquestaScript>().loadData(gameData));
 
                 break;
             case 2:
@@ -116,24 +116,24 @@ public class CancipnPaginasPlaceholderScript : MonoBehaviour
                 // first 'F'.
                 GameState.Instance.CurrentNotebookCode = gameData["ficha"].ToString().Split('F')[0];
                 GameState.Instance.CurrentSheetCode = gameData["ficha"].ToString();
-                Notebook notebookF = NotebooksController.getNotebookByID(GameState.Instance.CurrentNotebookCode);
+                Notebook notebook = NotebooksController.getNotebookByID(GameState.Instance.CurrentNotebookCode);
 
                 Debug.Log(" GameState.Instance.CurrentNotebookCode: " + GameState.Instance.CurrentNotebookCode);
-                GameState.Instance.CurrentNotebookFolder = notebookF.FolderLocation;
+                GameState.Instance.CurrentNotebookFolder = notebook.FolderLocation;
 
                 Debug.Log(" GameState.Instance.CurrentNotebookFolder: " + GameState.Instance.CurrentNotebookFolder);
-                List<Card> a3tCardsF = UtilitiesViewers.AgileGetCardsForWorkBook(notebookF);
+                List<Card> cards = UtilitiesViewers.AgileGetCardsForWorkBook(notebook);
 
-                // If several cards match, the last one wins; if none match, notebook keeps its
+                // If several cards match, the last one wins; if none match, card keeps its
                 // previous value, which may be null.
-                foreach (Card currentCard in a3tCardsF)
+                foreach (Card currentCard in cards)
                 {
                     if (gameData["ficha"].Equals(currentCard.FolderName))
                     {
-                        notebook = currentCard;
+                        card = currentCard;
                     }
                 }
-                GameState.Instance.CurrenCard = notebook;
+                GameState.Instance.CurrenCard = card;
                 StartCoroutine(loadCard());
                 break;
 
@@ -148,83 +148,83 @@ public class CancipnPaginasPlaceholderScript : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         // Maps the card type to its scene; "Puzzle" reuses the Arrastre scene and unknown types
         // load nothing.
-        if (notebook.Type.Equals("Arrastre"))
+        if (card.Type.Equals("Arrastre"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Arrastre"));
         }
-        else if (notebook.Type.Equals("Texto"))
+        else if (card.Type.Equals("Texto"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Texto"));
         }
-        else if (notebook.Type.Equals("Translation"))
+        else if (card.Type.Equals("Translation"))
         {
 
             StartCoroutine(loadCardFromFadeScene("SeleccionOrdenadoTexto"));
         }
-        else if (notebook.Type.Equals("Seleccion"))
+        else if (card.Type.Equals("Seleccion"))
         {
 
             StartCoroutine(loadCardFromFadeScene("SeleccionObjetivos"));
         }
-        else if (notebook.Type.Equals("Memory"))
+        else if (card.Type.Equals("Memory"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Memory"));
         }
-        else if (notebook.Type.Equals("Difference"))
+        else if (card.Type.Equals("Difference"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Differences"));
 
         }
-        else if (notebook.Type.Equals("Pintar"))
+        else if (card.Type.Equals("Pintar"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Paint"));
 
         }
-        else if (notebook.Type.Equals("Count"))
+        else if (card.Type.Equals("Count"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Contar"));
         }
-        else if (notebook.Type.Equals("Ahorcado"))
+        else if (card.Type.Equals("Ahorcado"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Ahorcado"));
         }
-        else if (notebook.Type.Equals("Crucigrama"))
+        else if (card.Type.Equals("Crucigrama"))
         {
             StartCoroutine(loadCardFromFadeScene("Crucigrama"));
         }
-        else if (notebook.Type.Equals("Laberinto"))
+        else if (card.Type.Equals("Laberinto"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Laberinto"));
         }
-        else if (notebook.Type.Equals("Wordsearch"))
+        else if (card.Type.Equals("Wordsearch"))
         {
 
             StartCoroutine(loadCardFromFadeScene("SopaLetrasScene"));
         }
-        else if (notebook.Type.Equals("Puzzle"))
+        else if (card.Type.Equals("Puzzle"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Arrastre"));
         }
-        else if (notebook.Type.Equals("Libre"))
+        else if (card.Type.Equals("Libre"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Libre"));
         }
-        else if (notebook.Type.Equals("Trazo"))
+        else if (card.Type.Equals("Trazo"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Trazo"));
         }
-        else if (notebook.Type.Equals("SelectPaint"))
+        else if (card.Type.Equals("SelectPaint"))
         {
 
             StartCoroutine(loadCardFromFadeScene("PintarSeleccion"));

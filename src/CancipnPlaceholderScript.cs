@@ -16,7 +16,7 @@ public class CancipnPlaceholderScript : MonoBehaviour {
     public GameObject estrella3;
     public Image mini;
     private System.Collections.IDictionary gameData;
-    protected Card notebook;
+    protected Card card;
 
     public void update(System.Collections.IDictionary data, int stars)
     {
@@ -131,28 +131,28 @@ public class CancipnPlaceholderScript : MonoBehaviour {
 
         GameState.Instance.CurrentNotebookCode = gameData["ficha"].ToString().Split('F')[0];
         GameState.Instance.CurrentSheetCode = gameData["ficha"].ToString();
-        Notebook notebookF = NotebooksController.getNotebookByID(GameState.Instance.CurrentNotebookCode);
+        Notebook notebook = NotebooksController.getNotebookByID(GameState.Instance.CurrentNotebookCode);
 
         Debug.Log(" GameState.Instance.CurrentNotebookCode: " + GameState.Instance.CurrentNotebookCode);
-        GameState.Instance.CurrentNotebookFolder = notebookF.FolderLocation;
+        GameState.Instance.CurrentNotebookFolder = notebook.FolderLocation;
 
 
        
 
         Debug.Log(" GameState.Instance.CurrentNotebookFolder: " + GameState.Instance.CurrentNotebookFolder);
         
-        List<Card> a3tCardsF = UtilitiesViewers.AgileGetCardsForWorkBook(notebookF);
+        List<Card> cards = UtilitiesViewers.AgileGetCardsForWorkBook(notebook);
 
-        // The last matching card is used; with no match, notebook stays as before and loadCard
+        // The last matching card is used; with no match, card stays as before and loadCard
         // fails when it is null.
-        foreach (Card currentCard in a3tCardsF)
+        foreach (Card currentCard in cards)
         {
             if (gameData["ficha"].Equals( currentCard.FolderName))
             {
-                notebook = currentCard;
+                card = currentCard;
             }
         }
-        GameState.Instance.CurrenCard = notebook;
+        GameState.Instance.CurrenCard = card;
         StartCoroutine(loadCard());
 
 
@@ -163,82 +163,82 @@ public class CancipnPlaceholderScript : MonoBehaviour {
     {
 
         yield return new WaitForSeconds(0.1f);
-        if (notebook.Type.Equals("Arrastre"))
+        if (card.Type.Equals("Arrastre"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Arrastre"));
         }
-        else if (notebook.Type.Equals("Texto"))
+        else if (card.Type.Equals("Texto"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Texto"));
         }
-        else if (notebook.Type.Equals("Translation"))
+        else if (card.Type.Equals("Translation"))
         {
 
             StartCoroutine(loadCardFromFadeScene("SeleccionOrdenadoTexto"));
         }
-        else if (notebook.Type.Equals("Seleccion"))
+        else if (card.Type.Equals("Seleccion"))
         {
 
             StartCoroutine(loadCardFromFadeScene("SeleccionObjetivos"));
         }
-        else if (notebook.Type.Equals("Memory"))
+        else if (card.Type.Equals("Memory"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Memory"));
         }
-        else if (notebook.Type.Equals("Difference"))
+        else if (card.Type.Equals("Difference"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Differences"));
 
         }
-        else if (notebook.Type.Equals("Pintar"))
+        else if (card.Type.Equals("Pintar"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Paint"));
 
         }
-        else if (notebook.Type.Equals("Count"))
+        else if (card.Type.Equals("Count"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Contar"));
         }
-        else if (notebook.Type.Equals("Ahorcado"))
+        else if (card.Type.Equals("Ahorcado"))
         {
             StartCoroutine(loadCardFromFadeScene("Ahorcado"));
         }
-        else if (notebook.Type.Equals("Crucigrama"))
+        else if (card.Type.Equals("Crucigrama"))
         {
             StartCoroutine(loadCardFromFadeScene("Crucigrama"));
         }
-        else if (notebook.Type.Equals("Laberinto"))
+        else if (card.Type.Equals("Laberinto"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Laberinto"));
         }
-        else if (notebook.Type.Equals("Wordsearch"))
+        else if (card.Type.Equals("Wordsearch"))
         {
 
             StartCoroutine(loadCardFromFadeScene("SopaLetrasScene"));
         }
-        else if (notebook.Type.Equals("Puzzle"))
+        else if (card.Type.Equals("Puzzle"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Arrastre"));
         }
-        else if (notebook.Type.Equals("Libre"))
+        else if (card.Type.Equals("Libre"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Libre"));
         }
-        else if (notebook.Type.Equals("Trazo"))
+        else if (card.Type.Equals("Trazo"))
         {
 
             StartCoroutine(loadCardFromFadeScene("Trazo"));
         }
-        else if (notebook.Type.Equals("SelectPaint"))
+        else if (card.Type.Equals("SelectPaint"))
         {
 
             StartCoroutine(loadCardFromFadeScene("PintarSeleccion"));
