@@ -30,8 +30,7 @@ public class AssetsManager : MonoBehaviour {
 
 	public IEnumerator loadAssetBundle(string path, System.Action <AssetBundle> assetBundle)
 	{
-		AssetBundle resultBundle = null;
-		resultBundle = AssetBundle.LoadFromFile(path);
+		AssetBundle resultBundle = AssetBundle.LoadFromFile(path);
 
 		yield return null;
 		if (resultBundle == null)

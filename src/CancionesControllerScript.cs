@@ -79,9 +79,9 @@ public class CancionesControllerScript : MonoBehaviour
             }
             // The closing element is added once after all thumbnails so it stays last in the
             // layout.
-            GameObject itemPrefab2 = Instantiate(lastElement.gameObject);
-            itemPrefab2.transform.SetParent(parentLayout.transform, false);
-            itemPrefab2.gameObject.SetActive(true);
+            GameObject lastItem = Instantiate(lastElement.gameObject);
+            lastItem.transform.SetParent(parentLayout.transform, false);
+            lastItem.gameObject.SetActive(true);
         
 
 

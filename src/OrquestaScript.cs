@@ -29,7 +29,7 @@ public class OrquestaScript : MonoBehaviour
 	public float timeLine;
 	private float tiempoMov=0.5f;
 	private Dictionary<string,string> imagenes;
-	private string preKeu="0";
+	private string preKey="0";
 	private List<PestanyaOrquestaScript> pestanyas;
 
 	public bool playing;
@@ -122,15 +122,14 @@ public class OrquestaScript : MonoBehaviour
 		foreach (string pista in ((IDictionary)gameData["pistas"]).Keys) {
 			
 			string url = ("file://" +Application.persistentDataPath + "/"+GameState.Instance.ActiveUserAge +"_"+ GameState.Instance.ActiveUserLanguaje +"/"+  ((IDictionary)gameData["pistas"])[pista]).Replace(" ", "%20");
-			string nameInsrtrumento = string.Empty + ((IDictionary)gameData["nombres"])[pista];
+			string nameInstrumento = string.Empty + ((IDictionary)gameData["nombres"])[pista];
 
-			PestanyaOrquestaScript item = null;
-			item = (Instantiate(pestanyaPrefab.gameObject) as GameObject).GetComponent<PestanyaOrquestaScript>();
+			PestanyaOrquestaScript item = Instantiate(pestanyaPrefab).GetComponent<PestanyaOrquestaScript>();
 			item.transform.SetParent(pestanyaPrefab.transform.parent, false);
 			item.gameObject.SetActive (true);
 			item.tituloPestanya.text = pista;
 			item.urlVideo = url;
-			StartCoroutine(item.updateImage(pista,nameInsrtrumento));
+			StartCoroutine(item.updateImage(pista,nameInstrumento));
 			pestanyas.Add(item);
 		}
 		// Grows the panel from the zero scale set in Start.
@@ -211,18 +210,18 @@ public class OrquestaScript : MonoBehaviour
 	/// the time of each selected track.
 	/// </summary>
 	void Update () {
-		bool a = false;
+		bool anySelected = false;
 		foreach (PestanyaOrquestaScript pestanya in pestanyas) {
 			if (pestanya.selected) {
 				audioTool.SetActive(true);
-				a= true;
+				anySelected = true;
 
 				// Checks consecutive key pairs [k(i), k(i+1)], which depends on the dictionary
 				// keeping insertion order and on "fondos" listing times in ascending order.
 				for(int i =0; i<imagenes.Keys.Count-1; i++){
-					float keuAux = float.Parse(imagenes.Keys.ToList()[i+1], System.Globalization.CultureInfo.InvariantCulture);
+					float nextKeyTime = float.Parse(imagenes.Keys.ToList()[i+1], System.Globalization.CultureInfo.InvariantCulture);
 					if(float.Parse(imagenes.Keys.ToList()[i], System.Globalization.CultureInfo.InvariantCulture)<=pestanya.audioSrc.time && 
-						pestanya.audioSrc.time <= keuAux){
+						pestanya.audioSrc.time <= nextKeyTime){
 						Debug.Log("Carga la imagen " + imagenes.Keys.ToList()[i] + ", time: " +pestanya.audioSrc.time );
 						if(!fondoImagen.texture.name.Equals (imagenes.Keys.ToList()[i])){
 							loadNewImage(imagenes.Keys.ToList()[i]);
@@ -236,7 +235,7 @@ public class OrquestaScript : MonoBehaviour
 
 		}
 
-		if (!a) {
+		if (!anySelected) {
 			audioTool.SetActive(false);
 		}
 	}

@@ -302,11 +302,9 @@ public class SeleccionArrastreScript : ViewerController
     /// </summary>
     private void showDraggablesAtRandomPositionsAtPage(Page pageItem)
     {
-        bool recolocado = false;
 
         int index;
 
-        int i = 0;
         foreach (GameObject prefab in pageItem.ListDraggablesPrefabs)
         {
             Debug.Log("pageItem.ListDraggables: " + pageItem.ListDraggablesPrefabs.Count + ", listAvailablePositions.Count: " + listAvailablePositions.Count);
@@ -320,8 +318,6 @@ public class SeleccionArrastreScript : ViewerController
             prefab.GetComponent<DraggableScript>().showDraggableAtPosition(listAvailablePositions[index]);
             listAvailablePositions.RemoveAt(index);
 
-            recolocado = true;
-            i++;
 
         }
     }
@@ -337,13 +333,13 @@ public class SeleccionArrastreScript : ViewerController
     private void duplicateElement(GameObject draggable)
     {
 
-        GameObject draggable2 = (GameObject)Instantiate(draggable as GameObject);
+        GameObject duplicate = Instantiate(draggable);
 
-        draggable2.GetComponent<tk2dUIDragItem>().enabled = false;
-        draggable2.GetComponent<tk2dUIItem>().enabled = false;
-        draggable2.GetComponent<BoxCollider>().enabled = false;
+        duplicate.GetComponent<tk2dUIDragItem>().enabled = false;
+        duplicate.GetComponent<tk2dUIItem>().enabled = false;
+        duplicate.GetComponent<BoxCollider>().enabled = false;
 
-        draggable2.transform.parent = draggable.transform.parent;
+        duplicate.transform.parent = draggable.transform.parent;
 
         // The original sprite is reset and the original is sent back to its initial position to be
         // dragged again.

@@ -262,7 +262,6 @@ public class SeleccionObjetivosScript : ViewerController
             if (prefab.GetComponent<ButtonScript>().Button.Action.Equals("Forward"))
             {
 
-                String vuelveAPagina = prefab.GetComponent<ButtonScript>().Button.ActionValue;
 
                 buttonNextPage = prefab;
                 buttonNextPageTapped = false;
@@ -420,7 +419,6 @@ public class SeleccionObjetivosScript : ViewerController
 
 
                     int numObjetivos = objetivoPrefab.GetComponent<ObjectiveScript>().Objective.ListTouchablesIds.Count;
-                    int resueltos = 0;
 
                     foreach (string indetifier in objetivoPrefab.GetComponent<ObjectiveScript>().Objective.ListTouchablesIds)
                     {
@@ -559,12 +557,10 @@ public class SeleccionObjetivosScript : ViewerController
     private void showTouchablesAtRandomPositionsAtPage(Page pageItem)
     {
 
-        bool recolocado = false;
 
 
         int index;
 
-        int i = 0;
         foreach (GameObject prefab in pageItem.ListTouchablesPrefabs)
         {
 
@@ -581,8 +577,6 @@ public class SeleccionObjetivosScript : ViewerController
 
             listAvailablePositions.RemoveAt(index);
 
-            recolocado = true;
-            i++;
 
         }
     }
@@ -614,7 +608,6 @@ public class SeleccionObjetivosScript : ViewerController
 
         List<int> listRandomIndexObjetivos = new List<int>();
         int index;
-        bool first = true;
         bool repeated = false;
 
         while (listRandomIndexObjetivos.Count != currentPage.ListDraggablesPrefabs.Count - kNumObjetivosToShow)

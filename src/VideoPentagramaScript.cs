@@ -97,8 +97,7 @@ public class VideoPentagramaScript : MonoBehaviour
 			string url = (Application.persistentDataPath + "/"+GameState.Instance.ActiveUserAge +"_"+ GameState.Instance.ActiveUserLanguaje +"/"+  ((IDictionary)gameData["pistas"])[pista]);
 			string urlImg = Application.persistentDataPath + "/"+GameState.Instance.ActiveUserAge +"_"+ GameState.Instance.ActiveUserLanguaje +"/"+  ((IDictionary)gameData["fondos"])[pista];
 
-			PestanyaVideoPentagramaScript item = null;
-			item = (Instantiate(pestanyaPrefab.gameObject) as GameObject).GetComponent<PestanyaVideoPentagramaScript>();
+			PestanyaVideoPentagramaScript item = Instantiate(pestanyaPrefab).GetComponent<PestanyaVideoPentagramaScript>();
 			item.transform.SetParent(pestanyaPrefab.transform.parent, false);
 			item.gameObject.SetActive (true);
 			item.tituloPestanya.text = pista;
@@ -229,10 +228,8 @@ public class VideoPentagramaScript : MonoBehaviour
 				placeholder.texture = tex;
 				Vector2 yourSizeInPixels = new Vector2 (1972f,900f);
 				Vector2 scaleFinal;
-				bool b=false;
 				if (yourSizeInPixels.x / placeholder.texture.width < yourSizeInPixels.y / placeholder.texture.height) {				
 					scaleFinal = new Vector2 (yourSizeInPixels.x / placeholder.texture.width, yourSizeInPixels.x / placeholder.texture.width);			
-					b =true;
 					Debug.Log ("scaleFinal 1: "+scaleFinal.x+","+scaleFinal.x);
 				}else{
 					scaleFinal = new Vector2 (yourSizeInPixels.y /placeholder.texture.height, yourSizeInPixels.y / placeholder.texture.height);	
